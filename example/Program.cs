@@ -86,8 +86,9 @@ namespace JTTR
 					if (Enum.GetNames(typeof(KeyCode)).Contains(key.ToString())) keys.Add(Enum.Parse<KeyCode>(key.ToString()));
 					else if (UIController.me.preGameUi.activeSelf) Press(key);
 				}
-				Engine.Frame((float)(clock.Elapsed.TotalSeconds - lastFrame), keys.ToArray());
-				lastFrame = clock.Elapsed.TotalSeconds;
+				var now = clock.Elapsed.TotalSeconds;
+				Engine.Frame((float)(now - lastFrame), keys.ToArray());
+				lastFrame = now;
 				Draw();
 				Thread.Sleep(33);
 			}
