@@ -19,7 +19,7 @@ namespace JTTR
 
 		private string originalRomanji;
 		private bool hasShownOneLetterHint, hasShownFullHint, hasFrozen;
-		private static readonly System.Collections.Generic.Dictionary<string, int> Occurennces = new System.Collections.Generic.Dictionary<string, int>();
+		private static readonly System.Collections.Generic.Dictionary<string, int> Occurrences = new System.Collections.Generic.Dictionary<string, int>();
 
 		private void Awake()
 		{
@@ -28,12 +28,12 @@ namespace JTTR
 			remainingRomanji = originalRomanji = letter.romanji;
 			// Counts are keyed by romanji, so two characters with the same reading share one
 			// count.
-			if (!Occurennces.ContainsKey(remainingRomanji)) Occurennces[remainingRomanji] = 0;
+			if (!Occurrences.ContainsKey(remainingRomanji)) Occurrences[remainingRomanji] = 0;
 			// Post-increment: the first sighting reads 0, so with the defaults sightings 0-2 show
 			// full romanji, 3-4 show "?" plus the rest, 5 on show nothing.
-			var occurences = Occurennces[remainingRomanji]++;
-			if (occurences < numBeforeOneRomanji) romanji.text = remainingRomanji;
-			else if (occurences < numBeforeNoRomanji)
+			var occurrences = Occurrences[remainingRomanji]++;
+			if (occurrences < numBeforeOneRomanji) romanji.text = remainingRomanji;
+			else if (occurrences < numBeforeNoRomanji)
 			{
 				// A one-letter reading has no tail to reveal, so only "?" is shown.
 				if (remainingRomanji.Length == 1) romanji.text = "?";
