@@ -85,7 +85,7 @@ namespace JTTR
 			if (timeSinceLastLetter >= timeBetweenLetters)
 			{
 				timeSinceLastLetter = 0;
-				var letterContainer = (Instantiate(characterContainerPrefab) as GameObject).transform;
+				var letterContainer = Instantiate(characterContainerPrefab).transform;
 				letterContainer.parent = UIController.me.transform;
 				letterContainer.localPosition = UIController.NewLetterPosition;
 				letterStack.Add(letterContainer.GetComponent<CharacterInstance>());

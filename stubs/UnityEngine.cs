@@ -10,17 +10,17 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public static Object Instantiate(Object original)
+		public static T Instantiate<T>(T original) where T : Object
 		{
 			var copies = new Dictionary<Object, Object>();
-			var copy = ((GameObject)original).Copy(copies);
+			var copy = ((GameObject)(Object)original).Copy(copies);
 			// The copy's references to the original's parts point at the copy's parts.
 			foreach (var component in copies.Values.OfType<Component>())
 				foreach (var field in component.GetType().GetFields())
 					if (field.GetValue(component) is Object part && copies.TryGetValue(part, out var own)) field.SetValue(component, own);
 			Engine.roots.Add(copy);
 			Engine.Call(new[] { copy }, "Awake");
-			return copy;
+			return (T)(Object)copy;
 		}
 
 		/// <summary>
